@@ -141,7 +141,7 @@ public class GameController : MonoBehaviour
                     clockTime -= 1f * Time.deltaTime;
                 
                     //show it on text
-                    clockTimeText.text = (clockTime).ToString("F0") + "s";
+                    clockTimeText.text = clockTime.ToString("F0") + "s";
                 
                     //and on the clock image
                     clock.fillAmount = clockTime/ maxClockTime;
