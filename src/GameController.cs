@@ -109,8 +109,8 @@ public class GameController : MonoBehaviour
 		interstitial.LoadAd(request);
         
         bannerView = new BannerView("YOUR_BANNER_AD_UNIT_ID", AdSize.Banner, AdPosition.Bottom);
-        AdRequest request2 = new AdRequest.Builder().Build();
-		bannerView.LoadAd(request2);
+        AdRequest bannerRequest = new AdRequest.Builder().Build();
+		bannerView.LoadAd(bannerRequest);
     }
     
 	// Update is called once per frame
